@@ -15,6 +15,57 @@ internal sealed partial class OutlookMeetingSync
     /// across instances.
     /// </summary>
     private static readonly Dictionary<string, OutlookMeetingSync> mMeetings = new Dictionary<string, OutlookMeetingSync>();
+    /// <summary>
+    /// Starts every meeting address; it is also the subject of a meeting whose appointment has none.
+    /// </summary>
+    private const string MeetingIDPreFix = "m";
+    /// <summary>
+    /// Marks the user's name in the host's default subject.
+    /// </summary>
+    private const string NameDefaultSubject = "%NAME%";
+    // Placeholders in the host's invitation text that AppendBodyData fills in.
+    private const string TvBodyHostnamePlaceholder = "%HOSTNAME%";
+    private const string TvBodyIdPlaceholder = "%ID%";
+    private const string TvBodyURLPlaceholder = "%URL%";
+    private const string TvBodyURLFormattedPlaceholder = "%URLFORMATTED%";
+    private const string TvBodyURLQJFormattedPlaceholder = "%URLQJFORMATTED%";
+    private const string TvBodyWebclientPlaceholder = "%WEBCLIENT%";
+    private const string TvBodyPasswordEntryPlaceholder = "%PASSWORD%";
+    private const string CrecMarkerIndex = "%CREC%";
+    private const string TvBodyParticipantName = "%PARTICIPANT%";
+    private const string TvBodyCustomerConferenceData = "%CUSTOMERCONFERENCEDATA%";
+    private const string TvBodyConferenceData = "%CONFERENCEDATA%";
+    private const string TvBodyConferenceStartDate = "%STARTDATE%";
+    private const string TvBodyStartDateTime = "%STARTDATETIME%";
+    private const string TvBodyEndDateTime = "%ENDDATETIME%";
+    private const string TvBodyStartTimeZone = "%TIMEZONE%";
+
+    public OutlookMeetingSync(AppointmentItem inItem, MeetingService inAppWrapper)
+    {
+        mAppWrapper = inAppWrapper;
+        mExchangeAddress = new Address(inItem);
+        if (mExchangeAddress.Value() == null)
+        {
+            // A new appointment gets a new meeting, its address as the id and the invitation text.
+            mMeeting = mAppWrapper.CreateMeeting();
+            mExchangeAddress.SetMeetingId(mMeeting.Address.Value);
+            inItem.Body += AppendBodyData(mAppWrapper.GetText(TvTextResourceID.TvTextResourceIDMeetingInvitation));
+            AddTempItemRecipientForMeeting();
+        }
+        else if (ItemContainsChanges())
+        {
+            UpdateItemFromMeetingData();
+        }
+        TakeSnapshot();
+        ((ItemEvents_10_Event)inItem).Write += HandleCommitException;
+        ((ItemEvents_10_Event)inItem).Close += HandleCommitMeeting;
+    }
+
+    public void RemoveMeetingRecord()
+    {
+        mMeetings.Remove(meetinghelpers.GetGlobalAppointmentId(mExchangeAddress.Item));
+    }
+
     public bool GetDirty()
     {
         return mForce;
@@ -134,7 +185,7 @@ internal sealed partial class OutlookMeetingSync
     {
         Logger.Error("--> Meeting::HandleRemove begin", null);
         // Nothing is removed unless the user answers Yes.
-        if (DialogResult.Yes == MessageDialog.Show(string.Format(Localization.GetString("MoveConfToTrash"), mExchangeAddress.Value()), MessageBoxButtons.YesNo))
+        if (DialogResult.Yes == MessageDialog.Show(string.Format(Resources2.GetResourceString("MoveConfToTrash"), mExchangeAddress.Value()), MessageBoxButtons.YesNo))
         {
             // The record is removed before the item is deleted, so the registry does not point at
             // a deleted appointment.
@@ -239,7 +290,7 @@ internal sealed partial class OutlookMeetingSync
         catch (IncompleteParticipantDataException ex)
         {
             exception = true;
-            MessageDialog.Show(Localization.GetString("NotAllDataForMigrated"), MessageBoxButtons.OK);
+            MessageDialog.Show(Resources2.GetResourceString("NotAllDataForMigrated"), MessageBoxButtons.OK);
             Logger.Error(">>> Error: Update meeting in registry strange info about participants", ex);
         }
         catch (System.Runtime.InteropServices.COMException ex)
@@ -266,7 +317,7 @@ internal sealed partial class OutlookMeetingSync
         // lost connection.
         if (exception && GetDirty() && !handled)
         {
-            MessageDialog.Show(Localization.GetString("FailedUpdateMeeting"), MessageBoxButtons.OK);
+            MessageDialog.Show(Resources2.GetResourceString("FailedUpdateMeeting"), MessageBoxButtons.OK);
         }
     }
 }
