@@ -15,7 +15,7 @@ public class ArrayStackTests
         }
         Assert.Equal(5, stack.Peek());
         Assert.Equal(new[] { 5, 4, 3, 2, 1 }, Enumerable.Range(0, 5).Select(i => stack.Pop()));
-        Assert.Equal(0, stack.Count);
+        Assert.Empty(stack);
         Assert.Throws<InvalidOperationException>(() => stack.Peek());
         Assert.Throws<InvalidOperationException>(() => stack.Pop());
     }
