@@ -134,8 +134,8 @@ namespace TeamViewer
         public DateTime StartTimeUtc { get; set; }
         public DateTime EndTimeUtc { get; set; }
         public bool SaveForReUse { get; set; }
-        public string ConferenceData { get; set; } = string.Empty;
-        public string CustomConferenceData { get; set; } = string.Empty;
+        public string ConferenceData { get; } = string.Empty;
+        public string CustomConferenceData { get; } = string.Empty;
         public ITvAddress Address => this;
         string ITvAddress.Value => mAddress;
         public bool IsAttached => mHost.Meetings.Contains(this);

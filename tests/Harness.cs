@@ -19,7 +19,7 @@ internal sealed class Harness
     public readonly Microsoft.Office.Interop.Outlook.Application Outlook = new Microsoft.Office.Interop.Outlook.Application();
     public readonly MeetingHost Host = new MeetingHost();
     public readonly MeetingAddInModule Module;
-    private readonly long mLogStart;
+    private readonly int mLogStart;
 
     public Harness()
     {
@@ -32,7 +32,7 @@ internal sealed class Harness
             "%HOSTNAME%Join %URL% (%ID%, %URLFORMATTED%, %URLQJFORMATTED%, %WEBCLIENT%%PASSWORD%)%CREC% " +
             "with %PARTICIPANT% on %STARTDATE%, %STARTDATETIME%-%ENDDATETIME% %TIMEZONE%. %CUSTOMERCONFERENCEDATA%%CONFERENCEDATA%";
         Module = new MeetingAddInModule(Outlook, Host);
-        mLogStart = new FileInfo(LogPath()).Length;
+        mLogStart = Read(LogPath()).Length;
     }
 
     /// <summary>The add-in's command, and the appointment that it opens.</summary>
@@ -66,10 +66,15 @@ internal sealed class Harness
     /// <summary>What the add-in logged since this harness started it.</summary>
     public string Log()
     {
-        using (FileStream stream = new FileStream(LogPath(), FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+        return Read(LogPath()).Substring(mLogStart);
+    }
+
+    /// <summary>A file that the Logger may hold open.</summary>
+    public static string Read(string path)
+    {
+        using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
         {
-            stream.Position = mLogStart;
-            return new StreamReader(stream).ReadToEnd();
+            return reader.ReadToEnd();
         }
     }
 

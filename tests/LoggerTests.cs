@@ -25,14 +25,6 @@ public class LoggerTests
         return Harness.LogPath();
     }
 
-    private static string Read(string path)
-    {
-        using (StreamReader reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-        {
-            return reader.ReadToEnd();
-        }
-    }
-
     [Fact]
     public void LinesCarryTimeAndLevel()
     {
@@ -40,7 +32,7 @@ public class LoggerTests
         Logger.Info("started");
         Logger.InfoFormat("count {0}", 2);
         Logger.Error("failed", new InvalidOperationException("why"));
-        string log = Read(path);
+        string log = Harness.Read(path);
         Assert.Matches(new Regex(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d\.\d{3} \[Info\] started\r?$", RegexOptions.Multiline), log);
         Assert.Contains("[Info] count 2", log);
         Assert.Matches(new Regex(@"\[Error\] failed\r?\n.*\r?\nwhy\r?$", RegexOptions.Multiline), log);
@@ -56,8 +48,8 @@ public class LoggerTests
         Restart();
         Logger.Info("new session");
         Assert.Contains("old session", File.ReadAllText(path + ".1"));
-        Assert.DoesNotContain("old session", Read(path));
-        Assert.Contains("new session", Read(path));
+        Assert.DoesNotContain("old session", Harness.Read(path));
+        Assert.Contains("new session", Harness.Read(path));
     }
 
     [Theory]
@@ -75,7 +67,7 @@ public class LoggerTests
         {
             string path = Restart();
             Logger.VerboseFormat("detail {0}", level);
-            Assert.Equal(verbose, Read(path).Contains("[Verbose] detail " + level));
+            Assert.Equal(verbose, Harness.Read(path).Contains("[Verbose] detail " + level));
         }
         finally
         {

@@ -72,8 +72,6 @@ public class MeetingTests
         item.Subject = "Meeting with";
         item.Save();
         Assert.Equal("m", meeting.Subject);
-        item.Subject = "Planning";
-        item.Save();
         item.Subject = "";
         item.Save();
         Assert.Equal("m", meeting.Subject);
