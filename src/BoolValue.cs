@@ -53,7 +53,7 @@ internal sealed class BoolValue : ValueBase
         this.SetFlag(Convert.ToBoolean(((SByteValue) e).GetByteValue()));
         break;
       case ValueKindCode.Char:
-        this.SetFlag(Convert.ToBoolean(((CharValue) e).GetChar()));
+        this.SetFlag(Convert.ToBoolean((int) ((CharValue) e).GetChar()));
         break;
       case ValueKindCode.UInt:
         this.SetFlag(Convert.ToBoolean(((UIntValue) e).GetUInt()));

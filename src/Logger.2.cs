@@ -86,7 +86,7 @@ internal sealed class Logger
             }
             if (key != null)
             {
-                level = (int)key.GetValue("LogLevel");
+                level = key.GetValue("LogLevel") as int? ?? 0;
                 // Extended logging is on only for a LogLevel from 1 to 70.
                 if (level > 0 && level <= 70)
                 {

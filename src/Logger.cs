@@ -92,9 +92,9 @@ internal sealed class Logger
         registryKey = Registry.LocalMachine.OpenSubKey(StringDecoder.Decode(-1945004634));
       if (registryKey != null)
       {
-        logLevel = (int) registryKey.GetValue(StringDecoder.Decode(-1945003456));
+        logLevel = registryKey.GetValue(StringDecoder.Decode(-1945003456)) as int? ?? 0;
         // Only values 1 through 70 inclusive turn verbose on. A value of 0 or above 70 leaves it
-        // off, and so does a missing or non-integer value, whose failure is caught below.
+        // off, and so does a missing or non-integer value, which reads as 0.
         if (logLevel > 0 && logLevel <= 70)
           this.verbose = true;
       }

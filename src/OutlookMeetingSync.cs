@@ -167,11 +167,11 @@ internal sealed partial class OutlookMeetingSync
             .Replace(TvBodyPasswordEntryPlaceholder, string.Empty)
             .Replace(CrecMarkerIndex, string.Empty)
             .Replace(TvBodyParticipantName, mExchangeAddress.Item.Session.CurrentUser.Name)
-            .Replace(TvBodyCustomerConferenceData, mMeeting.ConferenceData)
-            .Replace(TvBodyConferenceData, mMeeting.CustomConferenceData)
+            .Replace(TvBodyCustomerConferenceData, mMeeting.CustomConferenceData)
+            .Replace(TvBodyConferenceData, mMeeting.ConferenceData)
             .Replace(TvBodyConferenceStartDate, mExchangeAddress.Item.Start.ToString("dddd d MMMM, yyyy"))
-            .Replace(TvBodyStartDateTime, mExchangeAddress.Item.Start.ToString("yyyyMMddTHHmmssZ"))
-            .Replace(TvBodyEndDateTime, mExchangeAddress.Item.End.ToString("yyyyMMddTHHmmssZ"))
+            .Replace(TvBodyStartDateTime, mExchangeAddress.Item.StartUTC.ToString("yyyyMMddTHHmmssZ"))
+            .Replace(TvBodyEndDateTime, mExchangeAddress.Item.EndUTC.ToString("yyyyMMddTHHmmssZ"))
             .Replace(TvBodyStartTimeZone, mExchangeAddress.Item.StartTimeZone.ID + "-" + timeZoneName);
     }
     private void AddTempItemRecipientForMeeting()
@@ -276,8 +276,8 @@ internal sealed partial class OutlookMeetingSync
 
         try
         {
-            // Syncs only when changes are not forced and something differs.
-            if (!GetDirty() && MeetingContainsChanges())
+            // Syncs when changes are forced or something differs.
+            if (MeetingContainsChanges())
             {
                 MeetingService.SyncMeeting(this);
             }

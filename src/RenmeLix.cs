@@ -210,13 +210,13 @@ sealed partial class OutlookMeetingSync {
     }
 
     /// <summary>
-    /// Setting cancel to true stops the save. New meetings skip the update.
+    /// Setting cancel to true stops the save. New meetings always update.
     /// </summary>
     void OnAppointmentWrite(ref bool cancel) {
         Logger.Info(EncodedStrings.Decode(-1466649619));
         bool aborted = false;
         try {
-            if (!GetIsNewMeeting() && HasAppointmentChanged()) {
+            if (HasAppointmentChanged()) {
                 MeetingService.UpdateMeeting(this);
             }
         } catch (MeetingNotFoundException) {

@@ -68,6 +68,8 @@ namespace TeamViewer
         /// <summary>While not 0, every call fails with a COMException of this code.</summary>
         public int ErrorCode;
         public bool IncompleteParticipantData;
+        /// <summary>What every meeting of this host carries as its conference data.</summary>
+        public string ConferenceData = string.Empty, CustomConferenceData = string.Empty;
         private int mCreated;
 
         internal void Check()
@@ -134,8 +136,8 @@ namespace TeamViewer
         public DateTime StartTimeUtc { get; set; }
         public DateTime EndTimeUtc { get; set; }
         public bool SaveForReUse { get; set; }
-        public string ConferenceData { get; } = string.Empty;
-        public string CustomConferenceData { get; } = string.Empty;
+        public string ConferenceData => mHost.ConferenceData;
+        public string CustomConferenceData => mHost.CustomConferenceData;
         public ITvAddress Address => this;
         string ITvAddress.Value => mAddress;
         public bool IsAttached => mHost.Meetings.Contains(this);

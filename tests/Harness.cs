@@ -30,7 +30,7 @@ internal sealed class Harness
         Host.Texts[TvTextResourceID.TvTextResourceIDMeetingDefaultSubject] = "Meeting with %NAME%";
         Host.Texts[TvTextResourceID.TvTextResourceIDMeetingInvitation] =
             "%HOSTNAME%Join %URL% (%ID%, %URLFORMATTED%, %URLQJFORMATTED%, %WEBCLIENT%%PASSWORD%)%CREC% " +
-            "with %PARTICIPANT% on %STARTDATE%, %STARTDATETIME%-%ENDDATETIME% %TIMEZONE%. %CUSTOMERCONFERENCEDATA%%CONFERENCEDATA%";
+            "with %PARTICIPANT% on %STARTDATE%, %STARTDATETIME%-%ENDDATETIME% %TIMEZONE%. %CUSTOMERCONFERENCEDATA% %CONFERENCEDATA%";
         Module = new MeetingAddInModule(Outlook, Host);
         mLogStart = Read(LogPath()).Length;
     }

@@ -38,6 +38,23 @@ public class MeetingTests
         Assert.DoesNotContain("%", item.Body);
         Assert.Equal(item.StartUTC, address.GetItemStartTimeUTC());
         Assert.Equal(item.EndUTC, address.GetItemEndTimeUTC());
+
+        // Away from UTC, the times marked as UTC are the UTC times; each conference data fills its own place.
+        h.Host.ConferenceData = "Dial 555";
+        h.Host.CustomConferenceData = "Room 7";
+        Environment.SetEnvironmentVariable("TZ", "Europe/Berlin");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            item = h.Schedule();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", null);
+            TimeZoneInfo.ClearCachedData();
+        }
+        Assert.Contains(", " + item.StartUTC.ToString("yyyyMMddTHHmmss") + "Z-" + item.EndUTC.ToString("yyyyMMddTHHmmss") + "Z Europe/Berlin-", item.Body);
+        Assert.EndsWith(". Room 7 Dial 555", item.Body);
     }
 
     [Fact]
@@ -63,6 +80,11 @@ public class MeetingTests
         h.Host.IncompleteParticipantData = true;
         Assert.Empty(Harness.Answering("OK", item.Save));
         Assert.True(item.Saved);
+        // A forced update is committed all the same, and its failure is told once more.
+        OutlookMeetingSync.Find(item).SetDirty(true);
+        Assert.Equal(new[] { "OK", "OK" }, Harness.Answering("OK", item.Save));
+        Assert.False(item.Saved);
+        OutlookMeetingSync.Find(item).SetDirty(false);
         h.Host.IncompleteParticipantData = false;
 
         // The host's default subject is stripped; what is left empty becomes the prefix.
