@@ -21,10 +21,9 @@ public class ArrayStackTests
     }
 
     [Fact]
-    public void BothConstructorsPutTheLastItemOnTop()
+    public void AnEnumerationThatIsNoCollectionIsPushedInOrder()
     {
-        Assert.Equal(3, new ArrayStack<int>(new List<int> { 1, 2, 3 }).Peek());
-        Assert.Equal(3, new ArrayStack<int>(Enumerable.Range(1, 3)).Peek());
+        Assert.Equal(new[] { 3, 2, 1 }, new ArrayStack<int>(Enumerable.Range(1, 3)).ToArray());
     }
 
     [Fact]
