@@ -67,7 +67,7 @@ sealed class Address {
         SetProperty(EncodedStrings.Decode(-1466646850), value);
     }
 
-    public bool GetOriginalIsRecurring() {
+    public bool GetItemRecurring() {
         return (bool) GetProperty(EncodedStrings.Decode(-1466646887));
     }
 

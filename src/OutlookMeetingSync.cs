@@ -31,7 +31,7 @@ internal sealed partial class OutlookMeetingSync
     private const string TvBodyURLQJFormattedPlaceholder = "%URLQJFORMATTED%";
     private const string TvBodyWebclientPlaceholder = "%WEBCLIENT%";
     private const string TvBodyPasswordEntryPlaceholder = "%PASSWORD%";
-    private const string CrecMarkerIndex = "%CREC%";
+    private const string TvBodyCrecPlaceholder = "%CREC%";
     private const string TvBodyParticipantName = "%PARTICIPANT%";
     private const string TvBodyCustomerConferenceData = "%CUSTOMERCONFERENCEDATA%";
     private const string TvBodyConferenceData = "%CONFERENCEDATA%";
@@ -112,12 +112,12 @@ internal sealed partial class OutlookMeetingSync
     }
     public static void Register(AppointmentItem inItem, MeetingService inAppWrapper)
     {
-        bool initilized = inItem != null;
-        bool occurrence = initilized && inItem.RecurrenceState == OlRecurrenceState.olApptOccurrence;
-        Logger.VerboseFormat("--> HandleItemBegin: Initialized({0}) Occurrence({1})", initilized, occurrence);
+        bool initialized = inItem != null;
+        bool occurrence = initialized && inItem.RecurrenceState == OlRecurrenceState.olApptOccurrence;
+        Logger.VerboseFormat("--> HandleItemBegin: Initialized({0}) Occurrence({1})", initialized, occurrence);
         // Single occurrences of a series are not registered; only the master or a single
         // appointment is.
-        if (!initilized || occurrence)
+        if (!initialized || occurrence)
         {
             return;
         }
@@ -165,7 +165,7 @@ internal sealed partial class OutlookMeetingSync
             .Replace(TvBodyURLQJFormattedPlaceholder, formattedmeetingURLQJ)
             .Replace(TvBodyWebclientPlaceholder, webclientURL)
             .Replace(TvBodyPasswordEntryPlaceholder, string.Empty)
-            .Replace(CrecMarkerIndex, string.Empty)
+            .Replace(TvBodyCrecPlaceholder, string.Empty)
             .Replace(TvBodyParticipantName, mExchangeAddress.Item.Session.CurrentUser.Name)
             .Replace(TvBodyCustomerConferenceData, mMeeting.CustomConferenceData)
             .Replace(TvBodyConferenceData, mMeeting.ConferenceData)
@@ -264,12 +264,12 @@ internal sealed partial class OutlookMeetingSync
         mExchangeAddress.SetItemEndTimeUTC(mExchangeAddress.Item.EndUTC);
         mExchangeAddress.SetItemRecurring(mExchangeAddress.Item.IsRecurring);
     }
-    private void HandleCommitMeeting(ref bool exception)
+    private void HandleCommitMeeting(ref bool cancel)
     {
         Logger.Info("--> Meeting::HandleCommitMeeting begin");
     }
 
-    private void HandleCommitException(ref bool exception)
+    private void HandleCommitException(ref bool cancel)
     {
         Logger.Info(">>> Update meeting in registry");
         bool handled = false;
@@ -284,18 +284,18 @@ internal sealed partial class OutlookMeetingSync
         }
         catch (MeetingLookupException)
         {
-            exception = true;
+            cancel = true;
             DeleteMeeting();
         }
         catch (IncompleteParticipantDataException ex)
         {
-            exception = true;
+            cancel = true;
             MessageDialog.Show(Resources2.GetResourceString("NotAllDataForMigrated"), MessageBoxButtons.OK);
             Logger.Error(">>> Error: Update meeting in registry strange info about participants", ex);
         }
         catch (System.Runtime.InteropServices.COMException ex)
         {
-            exception = true;
+            cancel = true;
             // The connection-abort code is only logged as info, and no error dialog is shown.
             handled = (ex.ErrorCode == unchecked((int)0x80004004));
             if (handled)
@@ -309,13 +309,13 @@ internal sealed partial class OutlookMeetingSync
         }
         catch (System.Exception ex)
         {
-            exception = true;
+            cancel = true;
             Logger.Error(">>> Error: Update meeting in registry Exception", ex);
         }
 
         // The failure dialog appears only for forced updates that failed for reasons other than a
         // lost connection.
-        if (exception && GetDirty() && !handled)
+        if (cancel && GetDirty() && !handled)
         {
             MessageDialog.Show(Resources2.GetResourceString("FailedUpdateMeeting"), MessageBoxButtons.OK);
         }

@@ -143,7 +143,7 @@ sealed partial class OutlookMeetingSync {
             return;
         }
 
-        ur();
+        RemoveMeetingRecord();
         properties.Appointment.Delete();
         Logger.Info(EncodedStrings.Decode(-1466649790));
     }
