@@ -10,7 +10,7 @@ internal sealed class DebugHelper
   }
 
   [Conditional("DEBUG")]
-  public static void Trace(string e)
+  public static void Trace(string message)
   {
   }
 }

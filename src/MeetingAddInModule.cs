@@ -15,7 +15,7 @@ public sealed class MeetingAddInModule
         mOutlook = inOutlook;
         mHost = inHost;
         Logger.Initialize();
-        Resources2.SetCulture(CultureInfo.CurrentUICulture);
+        Localization.SetCulture(CultureInfo.CurrentUICulture);
         mService = new MeetingService(this);
         mOutlook.Inspectors.NewInspector += HandleNewInspector;
     }

@@ -185,7 +185,7 @@ internal sealed partial class OutlookMeetingSync
     {
         Logger.Error("--> Meeting::HandleRemove begin", null);
         // Nothing is removed unless the user answers Yes.
-        if (DialogResult.Yes == MessageDialog.Show(string.Format(Resources2.GetResourceString("MoveConfToTrash"), mExchangeAddress.Value()), MessageBoxButtons.YesNo))
+        if (DialogResult.Yes == MessageDialog.Show(string.Format(Localization.GetResourceString("MoveConfToTrash"), mExchangeAddress.Value()), MessageBoxButtons.YesNo))
         {
             // The record is removed before the item is deleted, so the registry does not point at
             // a deleted appointment.
@@ -290,7 +290,7 @@ internal sealed partial class OutlookMeetingSync
         catch (IncompleteParticipantDataException ex)
         {
             cancel = true;
-            MessageDialog.Show(Resources2.GetResourceString("NotAllDataForMigrated"), MessageBoxButtons.OK);
+            MessageDialog.Show(Localization.GetResourceString("NotAllDataForMigrated"), MessageBoxButtons.OK);
             Logger.Error(">>> Error: Update meeting in registry strange info about participants", ex);
         }
         catch (System.Runtime.InteropServices.COMException ex)
@@ -317,7 +317,7 @@ internal sealed partial class OutlookMeetingSync
         // lost connection.
         if (cancel && GetDirty() && !handled)
         {
-            MessageDialog.Show(Resources2.GetResourceString("FailedUpdateMeeting"), MessageBoxButtons.OK);
+            MessageDialog.Show(Localization.GetResourceString("FailedUpdateMeeting"), MessageBoxButtons.OK);
         }
     }
 }

@@ -6,11 +6,11 @@ public class ResourceTests
     [Fact]
     public void StringsComeFromTheDefaultSet()
     {
-        Resources2.SetCulture(new CultureInfo("de-DE"));
-        Assert.Equal("The meeting m1 no longer exists. Delete this appointment?", string.Format(Resources2.GetResourceString("MoveConfToTrash"), "m1"));
-        Assert.NotNull(Resources2.GetResourceString("NotAllDataForMigrated"));
-        Assert.NotNull(Resources2.GetResourceString("FailedUpdateMeeting"));
-        Assert.Null(Resources2.GetResourceString("NoSuchKey"));
+        Localization.SetCulture(new CultureInfo("de-DE"));
+        Assert.Equal("The meeting m1 no longer exists. Delete this appointment?", string.Format(Localization.GetResourceString("MoveConfToTrash"), "m1"));
+        Assert.NotNull(Localization.GetResourceString("NotAllDataForMigrated"));
+        Assert.NotNull(Localization.GetResourceString("FailedUpdateMeeting"));
+        Assert.Null(Localization.GetResourceString("NoSuchKey"));
     }
 
     [Fact]

@@ -10,7 +10,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Resources;
 
-internal static class Resources2
+internal static class Localization
 {
   private static readonly string[] supportedLanguages = new string[30]
   {
@@ -49,41 +49,40 @@ internal static class Resources2
   /// <summary>
   /// Starts as the default set, so lookups work before SetCulture is ever called.
   /// </summary>
-  private static ResourceManager currentResources = Resources2.defaultResources;
+  private static ResourceManager currentResources = Localization.defaultResources;
 
-  public static void SetCulture(CultureInfo e)
+  public static void SetCulture(CultureInfo culture)
   {
     // A null culture leaves the current choice unchanged.
-    if (e == null)
+    if (culture == null)
       return;
-    string key = Resources2.GetLanguageKey(e);
-    string baseName = StringDecoder.Decode(-1945002769);
-    string resourceName = baseName + key;
+    string key = Localization.GetLanguageKey(culture);
+    string resourceName = StringDecoder.Decode(-1945002769) + key;
     // The default key reuses the existing default manager. Any other key gets a new manager whose
     // base name is the shared prefix followed by the key.
-    Resources2.currentResources = key.Equals(StringDecoder.Decode(-1945002855)) ? Resources2.defaultResources : new ResourceManager(resourceName, Assembly.GetExecutingAssembly());
+    Localization.currentResources = key.Equals(StringDecoder.Decode(-1945002855)) ? Localization.defaultResources : new ResourceManager(resourceName, Assembly.GetExecutingAssembly());
   }
 
   /// <summary>
   /// When the chosen set returns null for a name, the default set is asked instead; null comes back
   /// only if both return null.
   /// </summary>
-  public static string GetResourceString(string e) => Resources2.currentResources.GetString(e) ?? Resources2.defaultResources.GetString(e);
+  public static string GetResourceString(string name) => Localization.currentResources.GetString(name) ?? Localization.defaultResources.GetString(name);
 
-  private static string GetLanguageKey(CultureInfo e)
+  private static string GetLanguageKey(CultureInfo culture)
   {
-    string twoLetterIsoLanguageName = e.TwoLetterISOLanguageName;
+    string twoLetterIsoLanguageName = culture.TwoLetterISOLanguageName;
     // One two-letter language is split further by its Windows three-letter name into two separate
     // keys. If its Windows name matches neither, it gets the default key and is never checked
     // against supportedLanguages.
     if (twoLetterIsoLanguageName.Equals(StringDecoder.Decode(-1945002834)))
     {
-      if (e.ThreeLetterWindowsLanguageName.Equals(StringDecoder.Decode(-1945002825)))
+      if (culture.ThreeLetterWindowsLanguageName.Equals(StringDecoder.Decode(-1945002825)))
         return StringDecoder.Decode(-1945002819);
-      if (e.ThreeLetterWindowsLanguageName.Equals(StringDecoder.Decode(-1945002688)))
+      if (culture.ThreeLetterWindowsLanguageName.Equals(StringDecoder.Decode(-1945002688)))
         return StringDecoder.Decode(-1945002666);
     }
-    else if (((ICollection<string>) Resources2.supportedLanguages).Contains(twoLetterIsoLanguageName))
+    else if (((ICollection<string>) Localization.supportedLanguages).Contains(twoLetterIsoLanguageName))
       return twoLetterIsoLanguageName;
     return StringDecoder.Decode(-1945002855);
   }
