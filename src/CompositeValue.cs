@@ -20,19 +20,19 @@ internal sealed class CompositeValue : ObjectBase
 
   public bool GetNullable() => this.nullable;
 
-  public void SetNullable(bool e) => this.nullable = e;
+  public void SetNullable(bool nullable) => this.nullable = nullable;
 
   public bool GetReadOnly() => this.readOnly;
 
-  public void SetReadOnly(bool e) => this.readOnly = e;
+  public void SetReadOnly(bool readOnly) => this.readOnly = readOnly;
 
   public ItemNode GetPrimaryItem() => this.primaryItem;
 
-  public void SetPrimaryItem(ItemNode e) => this.primaryItem = e;
+  public void SetPrimaryItem(ItemNode primaryItem) => this.primaryItem = primaryItem;
 
   public string GetLabel() => this.label;
 
-  public void SetLabel(string e) => this.label = e;
+  public void SetLabel(string label) => this.label = label;
 
   public ItemNode[] GetItems() => this.items;
 
@@ -40,15 +40,15 @@ internal sealed class CompositeValue : ObjectBase
   /// The array is stored by reference, so later changes to the caller's array show through
   /// GetItems; extra items behave the same way.
   /// </summary>
-  public void SetItems(ItemNode[] e) => this.items = e;
+  public void SetItems(ItemNode[] items) => this.items = items;
 
   public ItemNode[] GetExtraItems() => this.extraItems;
 
-  public void SetExtraItems(ItemNode[] e) => this.extraItems = e;
+  public void SetExtraItems(ItemNode[] extraItems) => this.extraItems = extraItems;
 
   public ItemNode GetFallbackItem() => this.fallbackItem;
 
-  public void SetFallbackItem(ItemNode e) => this.fallbackItem = e;
+  public void SetFallbackItem(ItemNode fallbackItem) => this.fallbackItem = fallbackItem;
 
   [SpecialName]
   public override ObjectCategory Category() => ObjectCategory.Composite;

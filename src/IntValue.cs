@@ -16,25 +16,25 @@ internal sealed class IntValue : ValueWrapper
 
   public int GetRevision() => this.value;
 
-  public void SetRevision(int e) => this.value = e;
+  public void SetRevision(int value) => this.value = value;
 
   [SpecialName]
   public override ValueKindCode ValueKind() => ValueKindCode.Int;
 
-  public override ValueBase Assign(ValueBase e)
+  public override ValueBase Assign(ValueBase source)
   {
-    this.SetTag(e.GetTag());
-    switch (e.ValueKind())
+    this.SetTag(source.GetTag());
+    switch (source.ValueKind())
     {
       case ValueKindCode.Int:
         // Other kinds, even numeric ones, are refused with ArgumentOutOfRangeException rather than
         // converted.
-        this.SetRevision(((IntValue) e).GetRevision());
+        this.SetRevision(((IntValue) source).GetRevision());
         break;
       default:
         throw new ArgumentOutOfRangeException();
     }
-    return (ValueBase) this;
+    return this;
   }
 
   public override ValueBase Clone()
@@ -44,6 +44,6 @@ internal sealed class IntValue : ValueWrapper
       value = this.value
     };
     clone.SetTag(this.GetTag());
-    return (ValueBase) clone;
+    return clone;
   }
 }

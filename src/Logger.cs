@@ -105,36 +105,36 @@ internal sealed class Logger
     }
   }
 
-  public static void Write(string e)
+  public static void Write(string message)
   {
     if (Logger.instance == null || Logger.instance.writer == null)
       return;
-    Logger.instance.writer.WriteLine(Logger.Timestamp() + StringDecoder.Decode(-1945003440) + e);
+    Logger.instance.writer.WriteLine(Logger.Timestamp() + StringDecoder.Decode(-1945003440) + message);
   }
 
   /// <summary>
   /// string.Format throws FormatException when the placeholders don't match args, and nothing here
   /// catches it.
   /// </summary>
-  public static void WriteFormat(string e, object[] args) => Logger.Write(string.Format(e, args));
+  public static void WriteFormat(string format, object[] args) => Logger.Write(string.Format(format, args));
 
   /// <summary>
   /// Because of Conditional, calls are removed from builds without DEBUG. WriteDebugFormat is
   /// instead gated at run time by verbose.
   /// </summary>
   [Conditional("DEBUG")]
-  public static void WriteDebug(string e)
+  public static void WriteDebug(string message)
   {
     if (Logger.instance == null || Logger.instance.writer == null)
       return;
-    Logger.instance.writer.WriteLine(Logger.Timestamp() + StringDecoder.Decode(-1945003420) + e);
+    Logger.instance.writer.WriteLine(Logger.Timestamp() + StringDecoder.Decode(-1945003420) + message);
   }
 
-  public static void WriteError(string e, Exception exception)
+  public static void WriteError(string message, Exception exception)
   {
     if (Logger.instance == null || Logger.instance.writer == null)
       return;
-    Logger.instance.writer.WriteLine(Logger.Timestamp() + StringDecoder.Decode(-1945003416) + e);
+    Logger.instance.writer.WriteLine(Logger.Timestamp() + StringDecoder.Decode(-1945003416) + message);
     if (exception == null)
       return;
     // The stack trace is written before the exception message.
@@ -142,13 +142,13 @@ internal sealed class Logger
     Logger.instance.writer.WriteLine(exception.Message);
   }
 
-  public static void WriteDebugFormat(string e, object[] args)
+  public static void WriteDebugFormat(string format, object[] args)
   {
     if (Logger.instance == null || Logger.instance.writer == null || !Logger.instance.verbose)
       return;
     // The string is formatted only after the verbose check, so nothing is formatted when verbose
     // is off.
-    string str = string.Format(e, args);
+    string str = string.Format(format, args);
     Logger.instance.writer.WriteLine(Logger.Timestamp() + StringDecoder.Decode(-1945003396) + str);
   }
 }

@@ -15,11 +15,11 @@ internal sealed class RangeValue : ObjectBase
 
   public int GetRangeStart() => this.rangeStart;
 
-  public void SetRangeStart(int e) => this.rangeStart = e;
+  public void SetRangeStart(int rangeStart) => this.rangeStart = rangeStart;
 
   public int GetRangeEnd() => this.rangeEnd;
 
-  public void SetRangeEnd(int e) => this.rangeEnd = e;
+  public void SetRangeEnd(int rangeEnd) => this.rangeEnd = rangeEnd;
 
   [SpecialName]
   public override ObjectCategory Category() => ObjectCategory.Range;

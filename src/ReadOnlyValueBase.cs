@@ -8,7 +8,7 @@ internal abstract class ReadOnlyValueBase : ValueSource
     public override object GetValue() => throw new System.InvalidOperationException();
 
     [System.Runtime.CompilerServices.SpecialName]
-    public override void SetValue(object e) => throw new System.InvalidOperationException();
+    public override void SetValue(object value) => throw new System.InvalidOperationException();
 
     [System.Runtime.CompilerServices.SpecialName]
     public override bool IsReadOnly() => true;

@@ -16,17 +16,17 @@ internal sealed class SByteValue : ValueBase
 
   public sbyte GetByteValue() => this.byteValue;
 
-  public void SetByteValue(sbyte e) => this.byteValue = e;
+  public void SetByteValue(sbyte byteValue) => this.byteValue = byteValue;
 
   [SpecialName]
-  public override object GetValue() => (object) this.GetByteValue();
+  public override object GetValue() => this.GetByteValue();
 
   [SpecialName]
-  public override void SetValue(object e)
+  public override void SetValue(object value)
   {
     // Each case first unboxes to the exact boxed type and then casts, because unboxing straight to
     // sbyte would accept only a boxed sbyte.
-    switch (e)
+    switch (value)
     {
       case byte num:
         // In an unchecked context an out-of-range integer keeps only its low 8 bits, so 200
@@ -61,7 +61,7 @@ internal sealed class SByteValue : ValueBase
         // Unlike the casts above, Convert.ToSByte throws OverflowException for values outside
         // -128..127, parses strings, and turns null into 0; a boxed sbyte or decimal also lands
         // here.
-        this.SetByteValue(Convert.ToSByte(e));
+        this.SetByteValue(Convert.ToSByte(value));
         break;
     }
   }
@@ -73,66 +73,66 @@ internal sealed class SByteValue : ValueBase
       byteValue = this.byteValue
     };
     clone.SetTag(this.GetTag());
-    return (ValueBase) clone;
+    return clone;
   }
 
   [SpecialName]
   public override ValueKindCode ValueKind() => ValueKindCode.SByte;
 
-  public override ValueBase Assign(ValueBase e)
+  public override ValueBase Assign(ValueBase source)
   {
-    this.SetTag(e.GetTag());
-    switch (e.ValueKind())
+    this.SetTag(source.GetTag());
+    switch (source.ValueKind())
     {
       case ValueKindCode.Double:
-        this.SetByteValue((sbyte) ((DoubleValue) e).GetAmount());
+        this.SetByteValue((sbyte) ((DoubleValue) source).GetAmount());
         break;
       case ValueKindCode.Real:
-        this.SetByteValue((sbyte) ((RealValue) e).GetReal());
+        this.SetByteValue((sbyte) ((RealValue) source).GetReal());
         break;
       case ValueKindCode.Integer:
-        this.SetByteValue((sbyte) ((IntegerSource) e).GetInteger());
+        this.SetByteValue((sbyte) ((IntegerSource) source).GetInteger());
         break;
       case ValueKindCode.Long:
-        this.SetByteValue((sbyte) ((LongValue) e).GetLong());
+        this.SetByteValue((sbyte) ((LongValue) source).GetLong());
         break;
       case ValueKindCode.Decimal:
         // An explicit decimal-to-sbyte cast drops the fraction (3.9m gives 3) and always throws
         // OverflowException when the result is out of range.
-        this.SetByteValue((sbyte) ((DecimalValue) e).GetDecimal());
+        this.SetByteValue((sbyte) ((DecimalValue) source).GetDecimal());
         break;
       case ValueKindCode.Short:
-        this.SetByteValue((sbyte) ((ShortValue) e).GetShort());
+        this.SetByteValue((sbyte) ((ShortValue) source).GetShort());
         break;
       case ValueKindCode.SByte:
-        this.SetByteValue(((SByteValue) e).GetByteValue());
+        this.SetByteValue(((SByteValue) source).GetByteValue());
         break;
       case ValueKindCode.Char:
-        this.SetByteValue((sbyte) ((CharValue) e).GetChar());
+        this.SetByteValue((sbyte) ((CharValue) source).GetChar());
         break;
       case ValueKindCode.UInt:
-        this.SetByteValue((sbyte) ((UIntValue) e).GetUInt());
+        this.SetByteValue((sbyte) ((UIntValue) source).GetUInt());
         break;
       case ValueKindCode.ULong:
-        this.SetByteValue((sbyte) ((ULongValue) e).GetULong());
+        this.SetByteValue((sbyte) ((ULongValue) source).GetULong());
         break;
       case ValueKindCode.Pointer:
         // The pointer is cast to int first and then narrowed to a byte.
-        this.SetByteValue((sbyte) (int) ((PointerValue) e).GetPointer());
+        this.SetByteValue((sbyte) (int) ((PointerValue) source).GetPointer());
         break;
       case ValueKindCode.Bool:
         // true stores 1 and false stores 0.
-        this.SetByteValue(Convert.ToSByte(((BoolValue) e).GetFlag()));
+        this.SetByteValue(Convert.ToSByte(((BoolValue) source).GetFlag()));
         break;
       case ValueKindCode.Object:
-        this.SetByteValue(Convert.ToSByte(((ObjectWrapper) e).GetObject()));
+        this.SetByteValue(Convert.ToSByte(((ObjectWrapper) source).GetObject()));
         break;
       case ValueKindCode.Opaque:
-        this.SetByteValue(Convert.ToSByte((object) ((OpaqueValue) e).GetOpaque()));
+        this.SetByteValue(Convert.ToSByte((object) ((OpaqueValue) source).GetOpaque()));
         break;
       default:
         throw new ArgumentOutOfRangeException();
     }
-    return (ValueBase) this;
+    return this;
   }
 }

@@ -16,38 +16,38 @@ internal sealed class StringValue : ValueBase
 
   public string GetText() => this.text;
 
-  public void SetText(string e) => this.text = e;
+  public void SetText(string text) => this.text = text;
 
   [SpecialName]
-  public override object GetValue() => (object) this.GetText();
+  public override object GetValue() => this.GetText();
 
   /// <summary>
   /// The cast converts nothing: a non-string object throws InvalidCastException, and null is stored
   /// as null.
   /// </summary>
   [SpecialName]
-  public override void SetValue(object e) => this.SetText((string) e);
+  public override void SetValue(object value) => this.SetText((string) value);
 
   [SpecialName]
   public override ValueKindCode ValueKind() => ValueKindCode.String;
 
-  public override ValueBase Assign(ValueBase e)
+  public override ValueBase Assign(ValueBase source)
   {
-    this.SetTag(e.GetTag());
-    switch (e.ValueKind())
+    this.SetTag(source.GetTag());
+    switch (source.ValueKind())
     {
       case ValueKindCode.Object:
         // The wrapped object must itself be a string or null, since no ToString conversion
         // happens.
-        this.SetText((string) ((ObjectWrapper) e).GetObject());
+        this.SetText((string) ((ObjectWrapper) source).GetObject());
         break;
       case ValueKindCode.String:
-        this.SetText(((StringValue) e).GetText());
+        this.SetText(((StringValue) source).GetText());
         break;
       default:
         throw new ArgumentOutOfRangeException();
     }
-    return (ValueBase) this;
+    return this;
   }
 
   public override ValueBase Clone()
@@ -57,6 +57,6 @@ internal sealed class StringValue : ValueBase
       text = this.text
     };
     clone.SetTag(this.GetTag());
-    return (ValueBase) clone;
+    return clone;
   }
 }
