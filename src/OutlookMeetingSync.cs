@@ -181,7 +181,7 @@ internal sealed partial class OutlookMeetingSync
         int index = mExchangeAddress.Item.Recipients.Add(MeetingIDPreFix).Index;
         mExchangeAddress.Item.Recipients.Remove(index);
     }
-    public void DeleteMeeting()
+    public void DeleteAppointment()
     {
         Logger.Error("--> Meeting::HandleRemove begin", null);
         // Nothing is removed unless the user answers Yes.
@@ -285,7 +285,7 @@ internal sealed partial class OutlookMeetingSync
         catch (MeetingLookupException)
         {
             cancel = true;
-            DeleteMeeting();
+            DeleteAppointment();
         }
         catch (IncompleteParticipantDataException ex)
         {
