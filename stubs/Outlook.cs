@@ -182,8 +182,7 @@ namespace Microsoft.Office.Interop.Outlook
         public string Body { get { return mBody; } set { mBody = value; Saved = false; } }
         public DateTime StartUTC { get { return mStartUTC; } set { mStartUTC = AsUtc(value); Saved = false; } }
         public DateTime EndUTC { get { return mEndUTC; } set { mEndUTC = AsUtc(value); Saved = false; } }
-        public DateTime Start { get { return mStartUTC.ToLocalTime(); } set { StartUTC = value.ToUniversalTime(); } }
-        public DateTime End { get { return mEndUTC.ToLocalTime(); } set { EndUTC = value.ToUniversalTime(); } }
+        public DateTime Start => mStartUTC.ToLocalTime();
         /// <summary>Outlook sets it through a recurrence pattern; here it is set directly.</summary>
         public bool IsRecurring { get { return mIsRecurring; } set { mIsRecurring = value; Saved = false; } }
         public OlRecurrenceState RecurrenceState => mIsRecurring ? OlRecurrenceState.olApptMaster : OlRecurrenceState.olApptNotRecurring;
